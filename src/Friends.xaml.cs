@@ -1,0 +1,59 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Navigation;
+using System;
+using Windows.Storage;
+using Newtonsoft.Json.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Solridor.com
+{
+    public sealed partial class Friends : Page
+    {
+        HttpClient client = new HttpClient();
+        ApplicationDataContainer localSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
+        Windows.Storage.StorageFolder localFolder = Windows.Storage.ApplicationData.Current.LocalFolder;
+        public Friends()
+        {
+            this.InitializeComponent();
+            JObject rb = JObject.Parse(Get("https://www.friendsapp.example/ajax/app/get_lang.php"));
+            // SelectToken returns null when FRIENDS is absent, and the string cast then gives null
+            // instead of throwing.
+            title.Text = (string)rb.SelectToken("FRIENDS");
+            // ContactsCVS is marked IsSourceGrouped, so this must be a collection of groups, and
+            // each group's Key becomes its header.
+            this.ContactsCVS.Source = FriendsClass.GetContactsGrouped(250);
+            btnTest_Click();
+        }
+
+        public async Task get(string url, string uid)
+
+        {
+
+            HttpClient httpClient = new HttpClient();
+
+            await (await httpClient.GetAsync(url + "?uid=" + uid + "&uid_zelf_app=" + uid + "&page=1")).Content.ReadAsStringAsync();
+
+        }
+        /// <summary>
+        /// Async void, so the constructor starts the request without waiting for it.
+        /// </summary>
+        private async void btnTest_Click()
+        {
+            try
+            {
+                Task get_users4 = get("https://www.friendsapp.example/ajax/app/get_users4.php", (string)localSettings.Values["uid"]);
+                await Task.WhenAll(get_users4);
+            }
+            catch (Exception ex) { }
+        }
+
+        public string Get(string url)
+        {
+            HttpClient client = new HttpClient();
+            string responseString = client.GetStringAsync(url).Result;
+            return responseString;
+        }
+    }
+}
