@@ -16,7 +16,6 @@ using System.Runtime.InteropServices;
 using WinRT.Interop;
 using Microsoft.UI.Xaml.Navigation;
 using System.IO;
-using PInvoke;
 
 namespace Solridor.com
 {
@@ -208,16 +207,6 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
 
         }
 
-
-        private void NavigationView_ItemInvoked(Microsoft.UI.Xaml.Controls.NavigationView sender, Microsoft.UI.Xaml.Controls.NavigationViewItemInvokedEventArgs args)
-        {
-            // The options are built but never passed to a navigation call, so this handler has no
-            // effect.
-            var navOptions = new Microsoft.UI.Xaml.Navigation.FrameNavigationOptions();
-            navOptions.TransitionInfoOverride = args.RecommendedNavigationTransitionInfo;
-
-    
-        }
 
         private async void myButton_Click(object sender, RoutedEventArgs e)
         {

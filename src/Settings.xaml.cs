@@ -30,7 +30,6 @@ using static System.Net.WebRequestMethods;
 using Windows.Storage;
 using static System.Net.Mime.MediaTypeNames;
 using System.Reflection.PortableExecutable;
-using PInvoke;
 using System.Security.Cryptography;
 using Microsoft.UI.Input;
 

@@ -8,7 +8,6 @@ using Microsoft.UI.Xaml.Navigation;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PInvoke;
 using System;
 using System.Net.Http;
 using System.Net.Http.Json;
