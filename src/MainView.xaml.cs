@@ -115,9 +115,8 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
 
                 BitmapImage bitmapImage = LoadPicture2("https://www.portal.example/i/ic_launcher_foreground.png");
                 image.Source = bitmapImage;
-                // This wipes all local settings and files when there is no session. The call is
-                // not awaited, so it may still be running when the handlers write new values.
-                ApplicationData.Current.ClearAsync();
+                // This wipes all local settings when there is no session; the page keeps no files.
+                localSettings.Values.Clear();
             }
 
             forgot_btn.Click += (sender, args) =>
