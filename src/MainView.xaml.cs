@@ -78,9 +78,9 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
             var photo = localSettings.Values["photo"];
             var photo_cover = localSettings.Values["photo_cover"];
 
-            // The session check sends the stored "uid_logged_out" value, not "uid". If that key is
-            // absent, the cast gives null and the query ends up as "uid=&uid_zelf_app=".
-            string result2 = GetWithUid("https://www.portal.example/ajax/app/login_async.php", (string)localSettings.Values["uid_logged_out"]);
+            // The session check sends the stored "uid", which log-in and register set. If that key
+            // is absent, the cast gives null and the query ends up as "uid=&uid_zelf_app=".
+            string result2 = GetWithUid("https://www.portal.example/ajax/app/login_async.php", (string)localSettings.Values["uid"]);
             JObject jsonRaw = JObject.Parse(result2);
             string result = (string)jsonRaw.SelectToken("result");
             // The field shows the stored uid first and is replaced by the e-mail only when the

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.UI.Xaml;
@@ -44,5 +45,12 @@ namespace Solridor.com.Tests
         public static T Find<T>(string name) => (T)((FrameworkElement)App.w.Content).FindName(name);
 
         public static void Click(string button) => new ButtonAutomationPeer(Find<Button>(button)).Invoke();
+
+        public static Windows.Foundation.Collections.IPropertySet Settings => Windows.Storage.ApplicationData.Current.LocalSettings.Values;
+
+        /// <summary>
+        /// What the replacement server printed: one line a request, and the passwords it "mailed".
+        /// </summary>
+        public static string ServerLog() => File.ReadAllText(Environment.GetEnvironmentVariable("STUB_SERVER_LOG"));
     }
 }
