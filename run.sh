@@ -12,13 +12,16 @@ dotnet build stubs/server
 dotnet build tests
 
 run_dir=$(mktemp -d)
-trap 'kill $(jobs -p) 2>/dev/null || true' EXIT
 export SSL_CERT_FILE="$run_dir/server.pem" STUB_SERVER_LOG="$run_dir/server.log"
 dotnet stubs/server/bin/Debug/net10.0/Server.dll "$SSL_CERT_FILE" > "$STUB_SERVER_LOG" 2>&1 &
+started=$!
+trap 'kill $started 2>/dev/null || true' EXIT
 for _ in $(seq 100); do [ -s "$SSL_CERT_FILE" ] && (exec 3<>/dev/tcp/127.0.0.1/443) 2>/dev/null && break; sleep 0.2; done
 if [ -z "${DISPLAY:-}" ]; then
-  Xvfb :99 -screen 0 1280x900x24 &
-  export DISPLAY=:99
+  Xvfb -displayfd 1 -screen 0 1280x900x24 > "$run_dir/display" &
+  started="$started $!"
+  until [ -s "$run_dir/display" ]; do sleep 0.2; done
+  export DISPLAY=":$(cat "$run_dir/display")"
 fi
 
 case "${1:-}" in

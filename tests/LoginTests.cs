@@ -74,8 +74,7 @@ namespace Solridor.com.Tests
                 Assert.IsType<Home>(App.w.Content);
                 Assert.Equal(email, UI.Settings["email"]);
                 Assert.Equal("", UI.Settings["first_name"]);
-                Assert.Matches("^https://www.portal.example/i/photo_[0-9]+.png$", (string)UI.Settings["photo"]);
-                Assert.Equal(UI.Settings["photo"], $"https://www.portal.example/i/photo_{UI.Settings["uid"]}.png");
+                Assert.Equal($"https://www.portal.example/i/photo_{UI.Settings["uid"]}.png", UI.Settings["photo"]);
 
                 App.w.Content = UI.FirstPage;
                 UI.Click("reg_btn");
