@@ -6,6 +6,7 @@ cd "$(dirname "$0")"
 
 grep -q "www.portal.example" /etc/hosts ||
   echo "127.0.0.1 www.portal.example www.friendsapp.example www.solridor.example" >> /etc/hosts
+mkdir -p stubs/feed
 [ -f stubs/feed/Silk.NET.WebGPU.Extensions.WGPU.2.23.0.nupkg ] ||
   dotnet pack stubs/Silk.NET.WebGPU.Extensions.WGPU -o stubs/feed
 dotnet build stubs/server
