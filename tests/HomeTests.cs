@@ -15,13 +15,7 @@ namespace Solridor.com.Tests
         /// </summary>
         static Page Open(string item)
         {
-            UI.Run(() =>
-            {
-                App.w.Content = UI.FirstPage;
-                UI.Find<TextBox>("text_email").Text = "anna";
-                UI.Find<TextBox>("text_pass").Text = "anna-pass";
-                UI.Click("login_btn");
-            });
+            UI.Run(() => UI.LogIn("anna", "anna-pass"));
             for (int i = 0; i < 100 && !UI.Run(() => UI.Find<NavigationView>("navigation").IsLoaded); i++)
                 System.Threading.Thread.Sleep(50);
             return UI.Run(() =>
@@ -63,9 +57,10 @@ namespace Solridor.com.Tests
                     .Select(g => ((GroupInfoList)g.Group).Key + ":" + string.Join(",", g.GroupItems.Cast<FriendsClass>().Select(f => f.Name))).ToArray();
             });
             Assert.Equal(new[] { "A:Anna Berg,Anouk Smit", "B:Bram de Vries,Bella Rossi", "C:Carlos Mendes", "D:Daan Jansen", "E:Eva Peters" }, groups);
-            for (int i = 0; i < 50 && !UI.ServerLog().Contains("www.friendsapp.example/ajax/app/get_users4.php?uid=1&uid_zelf_app=1&page=1"); i++)
+            const string usersRequest = "www.friendsapp.example/ajax/app/get_users4.php?uid=1&uid_zelf_app=1&page=1";
+            for (int i = 0; i < 50 && !UI.ServerLog().Contains(usersRequest); i++)
                 System.Threading.Thread.Sleep(100);
-            Assert.Contains("www.friendsapp.example/ajax/app/get_users4.php?uid=1&uid_zelf_app=1&page=1", UI.ServerLog());
+            Assert.Contains(usersRequest, UI.ServerLog());
         }
     }
 }

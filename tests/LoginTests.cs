@@ -9,18 +9,10 @@ namespace Solridor.com.Tests
 {
     public class LoginTests
     {
-        static void LogIn(string user, string pass)
-        {
-            App.w.Content = UI.FirstPage;
-            UI.Find<TextBox>("text_email").Text = user;
-            UI.Find<TextBox>("text_pass").Text = pass;
-            UI.Click("login_btn");
-        }
-
         [Fact]
         public void ActiveSessionShowsStoredEmailAndPhotoAndRefreshesSettings()
         {
-            UI.Run(() => LogIn("anna", "anna-pass"));
+            UI.Run(() => UI.LogIn("anna", "anna-pass"));
             int photoLoads = Regex.Matches(UI.ServerLog(), "/i/photo_1.png").Count;
             UI.Run(() =>
             {
@@ -89,7 +81,7 @@ namespace Solridor.com.Tests
             UI.Run(() =>
             {
                 UI.Settings.Clear();
-                LogIn("anna@mail.example", "anna-pass");
+                UI.LogIn("anna@mail.example", "anna-pass");
                 Assert.IsType<Home>(App.w.Content);
                 Assert.Equal("1", UI.Settings["uid"]);
                 Assert.Equal("Anna", UI.Settings["first_name"]);
@@ -97,10 +89,10 @@ namespace Solridor.com.Tests
                 Assert.Equal("https://www.portal.example/i/photo_1.png", UI.Settings["photo"]);
                 Assert.Equal("https://www.portal.example/i/cover_1.png", UI.Settings["photo_cover"]);
 
-                LogIn("anna", "anna-pass");
+                UI.LogIn("anna", "anna-pass");
                 Assert.IsType<Home>(App.w.Content);
 
-                LogIn("anna", "wrong");
+                UI.LogIn("anna", "wrong");
                 Assert.Same(UI.FirstPage, App.w.Content);
                 Assert.Equal("Wrong e-mail, username or password.", UI.Find<TextBlock>("result").Text);
             });

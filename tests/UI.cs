@@ -46,6 +46,17 @@ namespace Solridor.com.Tests
 
         public static void Click(string button) => new ButtonAutomationPeer(Find<Button>(button)).Invoke();
 
+        /// <summary>
+        /// Types the user and password into the login page that App created and clicks Log in.
+        /// </summary>
+        public static void LogIn(string user, string pass)
+        {
+            App.w.Content = FirstPage;
+            Find<TextBox>("text_email").Text = user;
+            Find<TextBox>("text_pass").Text = pass;
+            Click("login_btn");
+        }
+
         public static Windows.Foundation.Collections.IPropertySet Settings => Windows.Storage.ApplicationData.Current.LocalSettings.Values;
 
         /// <summary>
