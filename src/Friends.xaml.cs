@@ -17,10 +17,15 @@ namespace Solridor.com
         public Friends()
         {
             this.InitializeComponent();
-            JObject rb = JObject.Parse(Get("https://www.friendsapp.example/ajax/app/get_lang.php"));
-            // SelectToken returns null when FRIENDS is absent, and the string cast then gives null
-            // instead of throwing.
-            title.Text = (string)rb.SelectToken("FRIENDS");
+            // The heading is set on the UI thread when the language file arrives, so a slow server
+            // doesn't hold up the page; a failed request leaves it empty.
+            Get("https://www.friendsapp.example/ajax/app/get_lang.php").ContinueWith(lang =>
+            {
+                JObject rb = JObject.Parse(lang.Result);
+                // SelectToken returns null when FRIENDS is absent, and the string cast then gives null
+                // instead of throwing.
+                title.Text = (string)rb.SelectToken("FRIENDS");
+            }, TaskScheduler.FromCurrentSynchronizationContext());
             // ContactsCVS is marked IsSourceGrouped, so this must be a collection of groups, and
             // each group's Key becomes its header.
             this.ContactsCVS.Source = FriendsClass.GetContactsGrouped(250);
@@ -31,7 +36,7 @@ namespace Solridor.com
 
         {
 
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
             await (await httpClient.GetAsync(url + "?uid=" + uid + "&uid_zelf_app=" + uid + "&page=1")).Content.ReadAsStringAsync();
 
@@ -49,10 +54,10 @@ namespace Solridor.com
             catch (Exception ex) { }
         }
 
-        public string Get(string url)
+        public async Task<string> Get(string url)
         {
-            HttpClient client = new HttpClient();
-            string responseString = client.GetStringAsync(url).Result;
+            using HttpClient client = new HttpClient();
+            string responseString = await client.GetStringAsync(url);
             return responseString;
         }
     }

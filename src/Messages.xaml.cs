@@ -8,6 +8,7 @@ using System.Net.WebSockets;
 using Windows.Storage;
 using Windows.Graphics.Imaging;
 using Newtonsoft.Json.Linq;
+using System.Threading.Tasks;
 
 namespace Solridor.com
 {
@@ -17,19 +18,21 @@ namespace Solridor.com
         {
             this.InitializeComponent();
 
-            // The page title comes from the shared language endpoint; any network error propagates
-            // out of the constructor.
-            string result_lang = Get("https://www.portal.example/ajax/app/get_lang.php");
-            JObject jsonRaw_lang = JObject.Parse(result_lang);
-            title.Text = (string)jsonRaw_lang.SelectToken("MESSAGES");
+            // The page title comes from the shared language endpoint and is set on the UI thread
+            // when it arrives; a network error leaves it empty.
+            Get("https://www.portal.example/ajax/app/get_lang.php").ContinueWith(result_lang =>
+            {
+                JObject jsonRaw_lang = JObject.Parse(result_lang.Result);
+                title.Text = (string)jsonRaw_lang.SelectToken("MESSAGES");
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
-        public string Get(string url)
+        public async Task<string> Get(string url)
         {
-            var httpGet = new HttpClient();
-            // This blocks the UI thread until the response arrives; unlike MainView.Get, it does
-            // not catch exceptions.
-            var result = httpGet.GetStringAsync(url).Result;
+            using var httpGet = new HttpClient();
+            // This waits without holding the UI thread; unlike MainView.Get, it does not catch
+            // exceptions.
+            var result = await httpGet.GetStringAsync(url);
             return result;
         }
     }

@@ -8,6 +8,7 @@ using System.Net.WebSockets;
 using Windows.Storage;
 using Windows.Graphics.Imaging;
 using Newtonsoft.Json.Linq;
+using System.Threading.Tasks;
 
 namespace Solridor.com
 {
@@ -17,19 +18,20 @@ namespace Solridor.com
         {
             this.InitializeComponent();
 
-            // Same language endpoint as Messages, reading the NOTIFICATIONS key; a failed request
-            // throws during page construction.
-            string result_lang = Get("https://www.portal.example/ajax/app/get_lang.php");
-            JObject jsonRaw_lang = JObject.Parse(result_lang);
-            title.Text = (string)jsonRaw_lang.SelectToken("NOTIFICATIONS");
+            // Same language endpoint as Messages, reading the NOTIFICATIONS key when it arrives; a
+            // failed request leaves the title empty.
+            Get("https://www.portal.example/ajax/app/get_lang.php").ContinueWith(result_lang =>
+            {
+                JObject jsonRaw_lang = JObject.Parse(result_lang.Result);
+                title.Text = (string)jsonRaw_lang.SelectToken("NOTIFICATIONS");
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
-        public string Get(string url)
+        public async Task<string> Get(string url)
         {
-            var httpGet = new HttpClient();
-            // This blocks synchronously and does not catch exceptions, so a network error stops
-            // the page from loading.
-            var result = httpGet.GetStringAsync(url).Result;
+            using var httpGet = new HttpClient();
+            // This does not catch exceptions; the returned task carries a network error.
+            var result = await httpGet.GetStringAsync(url);
             return result;
         }
     }

@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net.WebSockets;
 using System.Net.Http;
+using System.Threading.Tasks;
 using static System.Collections.Specialized.BitVector32;
 using System.Numerics;
 using Microsoft.UI.Xaml.Media.Imaging;
@@ -45,27 +46,29 @@ namespace Solridor.com
     {
         /// <summary>
         /// Builds the page and sets its heading from the language file, which is fetched and parsed
-        /// before the constructor returns.
+        /// after the constructor returns.
         /// </summary>
         public Settings()
         {
             // Must run first, because it assigns the title field from the XAML.
             this.InitializeComponent();
-            // JObject.Parse throws unless the response is a JSON object.
-            var lang = JObject.Parse(Get("https://www.solridor.example/ajax/app/get_lang.php"));
-            title.Text = (String)lang.SelectToken("SETTINGS");
+            // A failed request, or a response that isn't a JSON object, leaves the heading empty.
+            Get("https://www.solridor.example/ajax/app/get_lang.php").ContinueWith(json =>
+            {
+                var lang = JObject.Parse(json.Result);
+                title.Text = (String)lang.SelectToken("SETTINGS");
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         /// <summary>
-        /// Returns the response body of url. A non-success status throws, and Result wraps that in
-        /// an AggregateException.
+        /// Returns the response body of url. A non-success status faults the returned task.
         /// </summary>
-        public string Get(string url)
+        public async Task<string> Get(string url)
         {
             using var client = new HttpClient();
             var jsonTask = client.GetStringAsync(url);
-            // Result waits for the download, so the client is disposed only after the body is
+            // The await waits for the download, so the client is disposed only after the body is
             // read.
-            return jsonTask.Result;
+            return await jsonTask;
         }
     }
 }

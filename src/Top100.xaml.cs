@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Net.Http;
+using System.Threading.Tasks;
 using System.Net.Http.Json;
 using System.Runtime.ConstrainedExecution;
 using Window = Microsoft.UI.Xaml.Window;
@@ -28,17 +29,20 @@ namespace Solridor.com
         {
             // Must precede the title assignment, because it creates the title field.
             this.InitializeComponent();
-            var lang = JObject.Parse(Get("https://www.solridor.example/ajax/app/get_lang.php"));
-            title.Text = (String)lang.SelectToken("TOP100");           
+            Get("https://www.solridor.example/ajax/app/get_lang.php").ContinueWith(json =>
+            {
+                var lang = JObject.Parse(json.Result);
+                title.Text = (String)lang.SelectToken("TOP100");
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         /// <summary>
-        /// Same as Settings.Get: it waits on the download and throws on a non-success status.
+        /// Same as Settings.Get: it awaits the download, and a non-success status faults the task.
         /// </summary>
-        public string Get(string url)
+        public async Task<string> Get(string url)
         {
             using var client = new HttpClient();
             var jsonTask = client.GetStringAsync(url);
-            return jsonTask.Result;
+            return await jsonTask;
         }
 
     }
