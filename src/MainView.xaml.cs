@@ -105,7 +105,7 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
                 image.Width = 100; // set as you want
 
                 // This runs synchronously on the UI thread; construction waits for the download.
-                BitmapImage bitmapImage = LoadPicture2((string)localSettings.Values["photo"]);
+                BitmapImage bitmapImage = LoadPicture((string)localSettings.Values["photo"]);
                 image.Source = bitmapImage;
             }
             else
@@ -113,7 +113,7 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
                 image.Height = 100; // set as you want
                 image.Width = 100; // set as you want
 
-                BitmapImage bitmapImage = LoadPicture2("https://www.portal.example/i/ic_launcher_foreground.png");
+                BitmapImage bitmapImage = LoadPicture("https://www.portal.example/i/ic_launcher_foreground.png");
                 image.Source = bitmapImage;
                 // This wipes all local settings when there is no session; the page keeps no files.
                 localSettings.Values.Clear();
@@ -260,9 +260,9 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
 
             // The form is posted as url-encoded fields email, pass and username; the body is read
             // even for non-success status codes.
-            HttpContent color = new FormUrlEncodedContent(values);
+            HttpContent content = new FormUrlEncodedContent(values);
 
-            var result = httpGet.PostAsync(url, color).Result;
+            var result = httpGet.PostAsync(url, content).Result;
 
             var result_json = result.Content.ReadAsStringAsync();
             var result_json_string = result_json.Result;
@@ -295,7 +295,7 @@ Windows.Storage.ApplicationData.Current.LocalFolder;
             return result;
         }
 
-        private BitmapImage LoadPicture2(string photowithpath)
+        private BitmapImage LoadPicture(string photowithpath)
         {
             using (var httpClient = new HttpClient())
             {
