@@ -19,17 +19,17 @@ namespace Solridor.com
             this.InitializeComponent();
             // The heading is set on the UI thread when the language file arrives, so a slow server
             // doesn't hold up the page; a failed request leaves it empty.
-            Get("https://www.friendsapp.example/ajax/app/get_lang.php").ContinueWith(lang =>
+            Get("https://www.friendsapp.example/ajax/app/get_lang.php").ContinueWith(json =>
             {
-                JObject rb = JObject.Parse(lang.Result);
+                JObject lang = JObject.Parse(json.Result);
                 // SelectToken returns null when FRIENDS is absent, and the string cast then gives null
                 // instead of throwing.
-                title.Text = (string)rb.SelectToken("FRIENDS");
+                title.Text = (string)lang.SelectToken("FRIENDS");
             }, TaskScheduler.FromCurrentSynchronizationContext());
             // ContactsCVS is marked IsSourceGrouped, so this must be a collection of groups, and
             // each group's Key becomes its header.
             this.ContactsCVS.Source = FriendsClass.GetContactsGrouped(250);
-            btnTest_Click();
+            RequestUsers();
         }
 
         public async Task get(string url, string uid)
@@ -44,7 +44,7 @@ namespace Solridor.com
         /// <summary>
         /// Async void, so the constructor starts the request without waiting for it.
         /// </summary>
-        private async void btnTest_Click()
+        private async void RequestUsers()
         {
             try
             {
